@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// One line of dialog with the speaker who says it.
+/// </summary>
+[System.Serializable]
+public class DialogPart
+{
+    public Speaker speaker;
+    [TextArea]
+    public string text;
+}
+
+/// <summary>
+/// Holds the Czech parts and their English counterparts as separate arrays.
+/// </summary>
+[CreateAssetMenu(fileName ="Dialog", menuName = "ScriptableObjects/Dialog")]
+public class DialogSO : ScriptableObject
+{
+    public DialogPart[] dialogParts;
+    public DialogPart[] dialogPartsEN;
+}

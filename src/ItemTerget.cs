@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// The target type says which of the two references below is meant to be used.
+/// </summary>
+public class ItemTerget : MonoBehaviour
+{
+    public ItemTargetType targetType;
+    [Space]
+    public Door doorRef;
+    public RuneRing ringRef;
+}
