@@ -781,3 +781,11 @@ public class CombatManager : MonoBehaviour
         instance.release();
     }
 }
+
+//ENUM of damage types, see CalculateDmg
+public enum DMGType
+{
+    Direct,
+    Flat,
+    Status
+}

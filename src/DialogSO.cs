@@ -20,3 +20,11 @@ public class DialogSO : ScriptableObject
     public DialogPart[] dialogParts;
     public DialogPart[] dialogPartsEN;
 }
+
+//ENUM of who says a dialog part
+public enum Speaker
+{
+    player,
+    cat,
+    enemy
+}

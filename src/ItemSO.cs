@@ -37,3 +37,20 @@ public class ConstantRefs
 {
     public GameObject worldPrefab, uiPrefab;
 }
+
+//ENUM of item types; keys start at 2, DoorTrigger indexes its keys by the value minus two
+public enum ItemType
+{
+    weapon,
+    spellPart,
+    key1
+}
+
+//ENUM of what happens to an item after it is used
+public enum UseOutcome
+{
+    destroy,
+    drop,
+    keep,
+    dropItem
+}

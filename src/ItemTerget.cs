@@ -10,3 +10,14 @@ public class ItemTerget : MonoBehaviour
     public Door doorRef;
     public RuneRing ringRef;
 }
+
+//ENUM of places an item can be used on
+public enum ItemTargetType
+{
+    door,
+    ring,
+    enemy,
+    character,
+    bag,
+    cat
+}

@@ -462,12 +462,13 @@ public class PlayerController : MonoBehaviour
 
 	public void LockLookAt(int setLookDir)
 	{
-		lookLock = true;
-		// The direction is set directly before SetLook(0), so the clamp and animation still apply
-		// while the lock is in place.
+		// The direction is set directly before SetLook(0), so the clamp and animation still apply;
+		// the lock is set after it, since SetLook does nothing while locked.
 		lookDir = setLookDir;
 
 		SetLook(0);
+
+		lookLock = true;
 
 		OnLookLock?.Invoke(this, EventArgs.Empty);
 	}

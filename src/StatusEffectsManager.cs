@@ -17,6 +17,8 @@ public enum StatusNames
     Bleed,
     Shield,
     Block,
+    None,
+    Clear,
 };
 
 //Parent class of statuses with description of functionality and reflection to statusManager
