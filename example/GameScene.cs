@@ -462,7 +462,7 @@ public static class GameScene
         Obj("Fan", scenery, new Vector3(0, 5.5f, 5)).Add<RotateAnim>(("frequency", 0f)).gameObject.Spr("fan");
         Obj("Lamp", scenery, new Vector3(0, 5, 27.5f)).Add<RotateAnim>().gameObject.Spr("lamp");
         Obj("Bat", scenery, new Vector3(0, 4.5f, 35)).Add<SwayAnimtion>().gameObject.Spr("bat");
-        Obj("Signpost", scenery, new Vector3(2, 1.5f, 25)).Add<Bilboard>().gameObject.Spr("signpost");
+        Obj("Signpost", scenery, new Vector3(-1.8f, 1.5f, 7.5f)).Add<Bilboard>().gameObject.Spr("signpost");
 
         // Saves: every item, and the sections cleared when a save is loaded
         var cpm = Obj("CheckPointManager");

@@ -137,7 +137,7 @@ namespace UnityEngine
         {
             float d = (float)(rad * 180 / Math.PI) % 360;
             if (d < 0) d += 360;
-            return d >= 359.9999f ? 0 : d;
+            return d >= 359.9999f || d == 0 ? 0 : d;
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
