@@ -426,7 +426,7 @@ public static class GameScene
             e.sm.hitChance = hit;
             return e;
         }
-        Enemy<GoblinEnemy>("Goblin", "Skřet", "Goblin", 1, 7, 12, 3, 0.6f, lipstick, "Tvoje krev je moje!", "Your blood is mine!");
+        Enemy<GoblinEnemy>("Goblin", "Skřet", "Goblin", 1, 7, 8, 3, 0.6f, lipstick, "Tvoje krev je moje!", "Your blood is mine!");
         Enemy<FrogEnemy>("Frog", "Žába", "Frog", -1, 7, 10, 2, 0.5f, pads, "Kvák!", "Croak!");
         var drunk = Enemy<DrunkEnemy>("Drunk", "Opilec", "Drunkard", 1, 8, 15, 3, 0.5f, vodka, "Máš něco k pití?", "Got anything to drink?");
         drunk.AttackReactions = new[] { new EnemyAttackReaction { item = vodka, endsFight = true,
