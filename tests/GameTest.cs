@@ -36,10 +36,15 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Runs the commands and returns what they printed.</summary>
-    protected string Run(params string[] commands)
+    protected string Run(params string[] commands) => Heard(() =>
+    {
+        foreach (var c in commands) Program.Run(c);
+    });
+
+    protected string Heard(Action act)
     {
         int from = log.GetStringBuilder().Length;
-        foreach (var c in commands) Program.Run(c);
+        act();
         return log.ToString()[from..];
     }
 
