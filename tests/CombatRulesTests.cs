@@ -8,21 +8,7 @@ using Stage = CombatManager.CombatStage;
 
 public class CombatRulesTests : GameTest
 {
-    static PlayerCombatController Me => Get<PlayerCombatController>();
-    static string Said => Get<TextMeshProUGUI>("DialogText").text;
     static StatusNames[] Statuses(StatusManager sm) => sm.statuses.Select(s => s.statusName).ToArray();
-
-    /// <summary>The fight the player starts by walking into the enemy; its opening dialog is left open.</summary>
-    T Engage<T>(string name) where T : Enemy
-    {
-        NewGame();
-        var section = Get<Transform>("Section1");
-        var enemy = Enumerable.Range(0, section.childCount).Select(section.GetChild).First(t => t.name == name).GetComponent<T>();
-        enemy.gameObject.SetActive(true);
-        Fight.EnterCombat(enemy);
-        Run("wait 1");
-        return enemy;
-    }
 
     (bool cast, int index) Cast(params SpellIngredient[] ingredients)
     {

@@ -87,12 +87,14 @@ public class FightTests : GameTest
         Assert.Equal("Krvácení", Text("StatusName"));
         Assert.False(Active("HpTooltipHolder"));
 
-        Take("HolyWater");
-        heard = UseOn("CharacterTarget");
+        heard = Run("press Q", "wait 8", "point HolyWater(Clone)", "press Mouse0", "point CharacterTarget", "press Mouse0");
         Assert.Contains("FMOD start event:/clear_Effects_Event", heard);
         Assert.Empty(Me.sm.statuses);
         Assert.Equal("Svěcená voda? Na mě ne!", Text("DialogText"));
         Space(1);
+        Run("wait 8");
+        Assert.Equal(1, Player.lookDir);
+        Assert.True((Camera.main.transform.forward - Player.transform.forward).magnitude < 0.01f);
 
         for (int turn = 0; turn < 6 && Fight.enemy != null && Fight.combatStage != CombatManager.CombatStage.End; turn++)
         {

@@ -86,6 +86,20 @@ public abstract class GameTest : IDisposable
         ThroughTheDoor();
     }
 
+    /// <summary>The fight the player starts by walking into the enemy, a hidden one shown first.</summary>
+    protected T Engage<T>(string name) where T : Enemy
+    {
+        NewGame();
+        var section = Get<Transform>("Section1");
+        var enemy = Enumerable.Range(0, section.childCount).Select(section.GetChild).First(t => t.name == name).GetComponent<T>();
+        enemy.gameObject.SetActive(true);
+        Fight.EnterCombat(enemy);
+        Run("wait 1");
+        return enemy;
+    }
+
+    protected static string Said => Get<TMPro.TextMeshProUGUI>("DialogText").text;
+    protected static PlayerCombatController Me => Get<PlayerCombatController>();
     protected static PlayerController Player => Get<PlayerController>();
     protected static CombatManager Fight => Get<CombatManager>();
 
