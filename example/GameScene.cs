@@ -138,10 +138,11 @@ public static class GameScene
                     Obj($"Wall {x + dx},{z + dz}", level, new Vector3(5 * (x + dx), 0, 5 * (z + dz))).Box(new Vector3(5, 24, 5));
 
         var sections = new[] { Obj("Section0").transform, Obj("Section1").transform };
+        // Trigger plates lie below the bag, whose items join the player's rigidbody when picked.
         GameObject Plate(string name, int section, int x, int z, float h = 0)
         {
             var plate = Obj(name, sections[section], new Vector3(5 * x, h, 5 * z), "Ignore Raycast");
-            plate.Box(new Vector3(4, 1.5f, 4), new Vector3(0, 0.75f, 0), true);
+            plate.Box(new Vector3(4, 0.5f, 4), new Vector3(0, 0.25f, 0), true);
             return plate;
         }
         GameObject Pickup(string name, ItemSO so, int section, int x, int z, float h = 0)

@@ -47,13 +47,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, position, rotation, parent);
 
         /// <summary>Destroys at the end of the frame.</summary>
-        public static void Destroy(Object obj)
-        {
-            if (obj is GameObject go) Engine.toDestroy.Add(go);
-            else if (obj is Component c) Engine.toDestroy.Add(c.gameObject);
-        }
+        public static void Destroy(Object obj) => Engine.toDestroy.Add((GameObject)obj);
 
-        public static void DontDestroyOnLoad(Object target) => ((target as GameObject) ?? ((Component)target).gameObject).keep = true;
+        public static void DontDestroyOnLoad(Object target) => ((GameObject)target).keep = true;
 
         public static T FindObjectOfType<T>() where T : Object => Engine.Find<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find<T>().ToArray();
@@ -76,7 +72,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => selfActive && (transform.parentT is null || transform.parentT.gameObject.activeInHierarchy);
         internal bool IsAsset => asset || (transform.parentT is not null && transform.parentT.gameObject.IsAsset);
@@ -106,15 +101,15 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
         /// <summary>Itself first, then active children, depth first.</summary>
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(true).FirstOrDefault();
+        public T GetComponentInChildren<T>() => Below<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(activeInHierarchy).ToArray();
+        public T[] GetComponentsInChildren<T>() => activeInHierarchy ? Below<T>().ToArray() : new T[0];
 
-        IEnumerable<T> GetComponentsInChildren<T>(bool self)
+        IEnumerable<T> Below<T>()
         {
-            var found = self ? components.OfType<T>() : Enumerable.Empty<T>();
+            var found = components.OfType<T>();
             foreach (var child in transform.children.ToList())
-                if (child.gameObject.selfActive) found = found.Concat(child.gameObject.GetComponentsInChildren<T>(true));
+                if (child.gameObject.selfActive) found = found.Concat(child.gameObject.Below<T>());
             return found;
         }
 
@@ -546,7 +541,6 @@ namespace UnityEngine
             {
                 var x = e.InnerException;
                 Console.Out.WriteLine($"ERROR {x.GetType().Name}: {x.Message} ({b.GetType().Name}.{name})");
-                if (Environment.GetEnvironmentVariable("STAND_IN_TRACE") is not null) Console.Out.WriteLine(x.StackTrace);
             }
         }
 

@@ -236,8 +236,8 @@ public class FightTests : GameTest
         Assert.False(Get<Cat>().GetComponent<SpriteRenderer>().enabled);
         Space(3);
         Assert.True(Active("BeerHighlight") && Active("CharacterTarget"));
-        Take("Beer");
-        heard = UseOn("CharacterTarget") + Run("wait 20");
+        heard = Take("Beer") + UseOn("CharacterTarget") + Run("wait 20");
+        Assert.DoesNotContain("start_Dialog_Event", heard);
         Assert.Contains("LOG EndGame", heard);
         Assert.Contains("FMOD stop event:/ambient_Event", heard);
         Assert.Equal("eyes_3", Get<Image>("Eyelids").sprite.name);
