@@ -42,12 +42,15 @@ namespace UnityEngine
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, null, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, position, rotation, parent);
+        public static GameObject Instantiate(GameObject original) => Engine.Clone(original, null, null, null);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation, null);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, position, rotation, parent);
 
         /// <summary>Destroys at the end of the frame.</summary>
-        public static void Destroy(Object obj) => Engine.toDestroy.Add((GameObject)obj);
+        public static void Destroy(Object obj)
+        {
+            if (obj is GameObject go) Engine.toDestroy.Add(go);
+        }
 
         public static void DontDestroyOnLoad(Object target) => ((GameObject)target).keep = true;
 

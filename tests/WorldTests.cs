@@ -293,7 +293,7 @@ public class WorldTests : GameTest
         Walk("W");
         string[] sprites = { "Torch", "Beacon" };
         var before = sprites.Select(n => Get<SpriteRenderer>(n).sprite.name).Append(Get<Image>("Banner").sprite.name).ToArray();
-        var moving = new[] { "Fan", "Lamp", "Bat", "DropGfx", "Portrait", "Key(Clone)" }.Select(n => Get<Transform>(n)).ToArray();
+        var moving = new[] { "Fan", "Lamp", "Bat", "DropGfx", "Portrait", "ClickQ", "Key(Clone)" }.Select(n => Get<Transform>(n)).ToArray();
         var poses = moving.Select(t => (t.position, t.rotation.eulerAngles, t.localScale)).ToArray();
         Assert.Equal(new Vector3(0, 0, 1), Get<Transform>("Signpost").forward);
         Run("wait 12");
