@@ -109,7 +109,6 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(stdout);
-        if (Environment.GetEnvironmentVariable("TEST_LOG") is string path) File.WriteAllText(path, log.ToString());
         Directory.Delete(data, true);
     }
 }
