@@ -8,7 +8,6 @@ using Stage = CombatManager.CombatStage;
 
 public class CombatRulesTests : GameTest
 {
-    static StatusNames[] Statuses(StatusManager sm) => sm.statuses.Select(s => s.statusName).ToArray();
 
     (bool cast, int index) Cast(params SpellIngredient[] ingredients)
     {

@@ -5,7 +5,6 @@ using static StatusNames;
 
 public class EnemyTests : GameTest
 {
-    static StatusNames[] Statuses(StatusManager sm) => sm.statuses.Select(s => s.statusName).ToArray();
 
     [Fact]
     public void BabaLandsItsFirstHitWithCrisisWhateverItRolled()

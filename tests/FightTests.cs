@@ -10,9 +10,6 @@ using Object = UnityEngine.Object;
 public class FightTests : GameTest
 {
     static string Text(string name) => Get<TextMeshProUGUI>(name).text;
-    static bool Active(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
-    static string[] Bag => Object.FindObjectsOfType<ItemInBag>().Select(i => i.itemSO.name).OrderBy(n => n).ToArray();
-    static PlayerCombatController Me => Get<PlayerCombatController>();
 
     /// <summary>From the checkpoint into the goblin's alcove; the opening dialog is read.</summary>
     string FightTheGoblin()

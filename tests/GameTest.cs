@@ -98,6 +98,10 @@ public abstract class GameTest : IDisposable
         return enemy;
     }
 
+    /// <summary>The names of the items in the bag, sorted.</summary>
+    protected static string[] Bag => Object.FindObjectsOfType<ItemInBag>().Select(i => i.itemSO.name).OrderBy(n => n).ToArray();
+    protected static bool Active(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
+    protected static StatusNames[] Statuses(StatusManager sm) => sm.statuses.Select(s => s.statusName).ToArray();
     protected static string Said => Get<TMPro.TextMeshProUGUI>("DialogText").text;
     protected static PlayerCombatController Me => Get<PlayerCombatController>();
     protected static PlayerController Player => Get<PlayerController>();

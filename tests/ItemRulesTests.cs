@@ -6,7 +6,6 @@ using Object = UnityEngine.Object;
 public class ItemRulesTests : GameTest
 {
     static ItemInBag InBag(string name) => Object.FindObjectsOfType<ItemInBag>().First(i => i.itemSO.name == name);
-    static string[] Bag => Object.FindObjectsOfType<ItemInBag>().Select(i => i.itemSO.name).OrderBy(n => n).ToArray();
     static int Shown(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
     [Fact]

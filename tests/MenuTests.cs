@@ -46,7 +46,7 @@ public class MenuTests : GameTest
         Assert.Equal(new Vector3(0, 0, 30), Player.transform.position);
         Assert.Equal(0, Player.targetRotation);
         Assert.Equal(30, Player.GetComponent<PlayerCombatController>().hp);
-        Assert.Equal(new[] { "HolyWater", "Key", "Mold", "RottenFood" }, Object.FindObjectsOfType<ItemInBag>().Select(i => i.itemSO.name).OrderBy(n => n));
+        Assert.Equal(new[] { "HolyWater", "Key", "Mold", "RottenFood" }, Bag);
         Assert.True(Get<BookControler>().pickedUp);
         Assert.False(Get<BookControler>().bookPages[4].pickedUp);
         Assert.Empty(Object.FindObjectsOfType<DialogEventTrigger>());

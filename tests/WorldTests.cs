@@ -11,8 +11,6 @@ public class WorldTests : GameTest
 {
     static float RoomSize => RuntimeManager.StudioSystem.parameters["RoomSize"];
     static Vector3 Position => Player.transform.position;
-    static string[] Bag => Object.FindObjectsOfType<ItemInBag>().Select(i => i.itemSO.name).OrderBy(n => n).ToArray();
-    static bool Active(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 
     [Fact]
     public void WalkingBlocksAtWallsTurnsClimbsStepsAndFalls()
