@@ -424,7 +424,7 @@ namespace UnityEngine
         /// <summary>Unity's serializer never leaves a serialized field null, except object references.</summary>
         internal static void FillNulls(object o, int depth)
         {
-            if (depth > 7 || o is Transform || o.GetType().Assembly == typeof(Object).Assembly) return;
+            if (depth > 7 || o.GetType().Assembly == typeof(Object).Assembly) return;
             foreach (var f in Fields(o.GetType()))
             {
                 if (f.GetValue(o) is not null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
