@@ -112,6 +112,7 @@ public class BagController : MonoBehaviour
         if (CombatManager.stopped && loopPlaying)
         {
             bagloop.stop(STOP_MODE.IMMEDIATE);
+            loopPlaying = false;
         }
         else if(!CombatManager.stopped && !loopPlaying)
         {

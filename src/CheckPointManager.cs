@@ -38,6 +38,7 @@ public class CheckPointManager : MonoBehaviour
         if (c.enemy) c.ClearFight();
         
         c.HideDeathScreen();
+        c.playerController.UnlockLook();
 
         //player positions
         c.playerController.transform.position = lc.playerPosition * 5f;
@@ -84,6 +85,7 @@ public class CheckPointManager : MonoBehaviour
 
     public void LoadGame() {
         SaveData data = SaveSystem.LoadSave();
+        if (data == null) return;
 
         TutorialScript.drankBeer = true; //since working with saves
         

@@ -437,6 +437,10 @@ public class CombatManager : MonoBehaviour
 
     public void AddStatToEnemy(StatusEffect status)
     {
+        if (enemy == null)
+        {
+            return;
+        }
         enemy.GainStatus(status);
         enemyEffects.PlayStat(status.statusName);
 
@@ -482,6 +486,11 @@ public class CombatManager : MonoBehaviour
             AddStatToEnemy(status);
         }
 
+        // A hit that ended the fight has already started the win dialog.
+        if (combatStage == CombatStage.End)
+        {
+            return;
+        }
         // A reaction dialog takes over progression; its end callback resumes or finishes the
         // fight, so ProgressCombat must not also run here.
         var dialogWithBool = enemy.CheckForReaction(item, out bool endFight);
@@ -610,6 +619,7 @@ public class CombatManager : MonoBehaviour
         DropAllItems();
         dc.OnDialogEnd -= ClearWonFight;
         ClearFight();
+        playerController.UnlockLook();
     }
 
     public void ClearFight()

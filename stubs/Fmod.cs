@@ -1,5 +1,6 @@
 // Stand-in for FMOD Studio (FMOD, FMOD.Studio, FMODUnity), the sound device: an event instance
-// prints what would be heard, "FMOD start <path>" and "FMOD stop <path>", and keeps its parameters.
+// prints what would be heard, "FMOD start <path>" and "FMOD stop <path>"; the studio system keeps its
+// global parameters.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,13 +17,12 @@ namespace FMOD.Studio
     public struct EventInstance
     {
         internal string path;
-        internal Dictionary<string, float> parameters;
 
         public void start() { if (path is not null) Console.Out.WriteLine("FMOD start " + path); }
         public void stop(STOP_MODE mode) { if (path is not null) Console.Out.WriteLine("FMOD stop " + path); }
         public void release() { }
         public void set3DAttributes(ATTRIBUTES_3D attributes) { }
-        public void setParameterByName(string name, float value, bool ignoreseekspeed = false) { if (parameters is not null) parameters[name] = value; }
+        public void setParameterByName(string name, float value, bool ignoreseekspeed = false) { }
     }
 
     public struct System
@@ -45,7 +45,7 @@ namespace FMODUnity
         public static FMOD.Studio.System StudioSystem { get; } = new FMOD.Studio.System { parameters = new Dictionary<string, float>() };
 
         public static FMOD.Studio.EventInstance CreateInstance(EventReference eventReference) =>
-            new FMOD.Studio.EventInstance { path = eventReference.Path ?? "", parameters = new Dictionary<string, float>() };
+            new FMOD.Studio.EventInstance { path = eventReference.Path ?? "" };
     }
 
     public static class RuntimeUtils

@@ -84,7 +84,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point, normal;
-        public float distance;
         public Collider collider;
         public Transform transform => collider.transform;
     }
@@ -126,7 +125,7 @@ namespace UnityEngine
                 if (c.Cast(ray, radius, out float d, out Vector3 n) && d <= best)
                 {
                     best = d;
-                    hit = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c };
+                    hit = new RaycastHit { point = ray.GetPoint(d), normal = n, collider = c };
                 }
             return hit.collider is not null;
         }

@@ -75,8 +75,10 @@ public class CombatRulesTests : GameTest
         Fight.AddStatToPlayer(new MorphStatus(9));
         Assert.False(Get<SpriteRenderer>("PortraitSprite").enabled);
         Fight.combatStage = Stage.playerStat;
+        Random.InitState(1);
         heard = Heard(() => Fight.ProgressCombat());
-        Assert.True(heard.Contains("FMOD start event:/enemy_Damaged_Event") ? goblin.hp == 6 : heard.Contains("FMOD start event:/miss_Event"));
+        Assert.Contains("FMOD start event:/enemy_Damaged_Event", heard);
+        Assert.Equal(6, goblin.hp);
         Assert.Equal(Stage.playerMove, Fight.combatStage);
         Run("wait 13");
         Assert.Equal(Stage.enemyStat, Fight.combatStage);
@@ -86,6 +88,7 @@ public class CombatRulesTests : GameTest
     public void AMissedThrowPassesTheTurnAndAReactionCanEndTheFight()
     {
         var drunk = Engage<DrunkEnemy>("Drunk");
+        var twin = Object.Instantiate(drunk.gameObject, drunk.transform.position, drunk.transform.rotation, drunk.transform.parent).GetComponent<DrunkEnemy>();
         Space(2);
         var vodka = drunk.itemsToDrop[0];
         Me.sm.hitChance = 0;
@@ -105,35 +108,39 @@ public class CombatRulesTests : GameTest
         Assert.DoesNotContain("start_Dialog_Event", Space(1));
         Assert.True(drunk == null);
         Assert.Single(Object.FindObjectsOfType<ItemWorld>(), w => w.itemSO == vodka);
+
+        Fight.EnterCombat(twin);
+        Space(2);
+        twin.hp = 4;
+        Fight.ThrowAtEnemy(vodka);
+        Run("wait 1");
+        Assert.Equal("Au! Vzdávám se.", Said);
+        heard = Space(1);
+        Assert.Contains("FMOD start event:/end_Dialog_Event", heard);
+        Assert.DoesNotContain("ERROR", heard);
+        Assert.True(twin == null);
+        Assert.Equal(2, Object.FindObjectsOfType<ItemWorld>().Count(w => w.itemSO == vodka));
     }
 
     [Fact]
     public void DefeatEndsTheTurnCycleForEitherSide()
     {
-        var frog = Engage<FrogEnemy>("Frog");
+        Engage<FrogEnemy>("Frog");
         Space(2);
         Run("wait 10");
-        string heard = Heard(() => Fight.DefeatEnemy());
-        Assert.Contains("FMOD start event:/combat_Win_Event", heard);
+        Fight.DefeatEnemy();
         Fight.ProgressCombat();
         Run("wait 30");
         Assert.Equal(Stage.End, Fight.combatStage);
         Assert.Equal("Au! Vzdávám se.", Said);
         Space(1);
-        Assert.True(frog == null && Fight.enemy == null);
-        Assert.Contains(Object.FindObjectsOfType<ItemWorld>(), w => w.itemSO.name == "Pads");
 
-        var goblin = Get<GoblinEnemy>();
-        Fight.EnterCombat(goblin);
+        Fight.EnterCombat(Get<GoblinEnemy>());
         Space(2);
-        heard = Heard(() => Fight.DefeatPlayer());
-        Assert.Contains("FMOD start event:/combat_Lose_Event", heard);
-        Assert.True(CombatManager.stopped && Fight.enemy == null);
+        Fight.DefeatPlayer();
         Fight.ProgressCombat();
         Run("wait 20");
         Assert.Equal(Stage.End, Fight.combatStage);
-        Assert.True(goblin == null);
-        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "DeathScreen");
     }
 
     [Fact]

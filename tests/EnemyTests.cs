@@ -131,5 +131,10 @@ public class EnemyTests : GameTest
         Assert.Equal(new[] { Ok }, Statuses(ruprecht.sm));
         Assert.Equal(new[] { Crisis }, Statuses(Me.sm));
         Assert.Equal(27, Me.hp);
+
+        Me.hp = 1;
+        string heard = Heard(() => ruprecht.Attack());
+        Assert.Contains("FMOD start event:/combat_Lose_Event", heard);
+        Assert.DoesNotContain("ERROR", heard);
     }
 }

@@ -99,11 +99,11 @@ public class FightTests : GameTest
             Take("Key");
             UseOn("EnemyTarget");
         }
-        heard = Run("wait 1");
+        Run("wait 1");
         Assert.Equal("Au! Vzdávám se.", Text("DialogText"));
         Space(1);
         Assert.True(goblin == null);
-        heard = Walk("W");
+        Walk("W");
         Assert.Contains("HolyWater", Bag);
         Assert.Contains("Lipstick", Bag);
     }
@@ -176,6 +176,8 @@ public class FightTests : GameTest
         Run("wait 20");
         Assert.Equal("eyes_0", Get<Image>("Eyelids").sprite.name);
         Assert.False(CombatManager.stopped);
+        Assert.True(Active("ClickQ"));
+        Assert.Contains("FMOD start event:/bagOpenEvent", Run("press Q", "wait 8", "press E", "wait 8"));
 
         Walk("W", "A", "W");
         Space(2);
@@ -194,15 +196,22 @@ public class FightTests : GameTest
     public void PauseAndIdleStopPlayUntilContinued()
     {
         NewGame();
+        Walk("W");
+        Space(2);
         Run("press Escape");
         Assert.True(Active("PauseScreen") && CombatManager.stopped);
         Assert.Equal("Pauza", Text("PauseText"));
         Walk("W");
-        Assert.Equal(Vector3.zero, Player.transform.position);
+        Assert.Equal(new Vector3(0, 0, 5), Player.transform.position);
         Run("press Escape");
         Assert.False(Active("PauseScreen") || CombatManager.stopped);
-        Run("press Escape", "point PauseContinue", "press Mouse0");
+
+        string heard = Run("press Q", "wait 8", "press Escape", "wait 5");
+        Assert.Single(heard.Split('\n'), l => l.EndsWith("FMOD stop event:/bagloopEvent"));
+        heard = Run("point PauseContinue", "press Mouse0", "wait 1");
         Assert.False(Active("PauseScreen") || CombatManager.stopped);
+        Assert.Contains("FMOD start event:/bagloopEvent", heard);
+        Run("press E");
 
         Run("wait 899");
         Assert.False(Active("IdleScreen"));
@@ -225,10 +234,10 @@ public class FightTests : GameTest
         Walk("W", "W", "W", "W", "W", "W", "W", "W", "W");
         Assert.Contains("Beer", Bag);
         Run("press W", "wait 160");
-        string heard = Walk("W");
+        Walk("W");
         Assert.Equal("Tady sklep končí.", Text("DialogText"));
         Assert.True(Get<Cat>().GetComponent<SpriteRenderer>().enabled);
-        heard = Space(1);
+        string heard = Space(1);
         Assert.Contains("FMOD start event:/chain_Event", heard);
         Assert.False(Get<Cat>().GetComponent<SpriteRenderer>().enabled);
         Space(3);

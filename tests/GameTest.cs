@@ -86,7 +86,10 @@ public abstract class GameTest : IDisposable
         ThroughTheDoor();
     }
 
-    /// <summary>The fight the player starts by walking into the enemy, a hidden one shown first.</summary>
+    /// <summary>
+    /// Starts a new game and a fight by calling EnterCombat with the named enemy of the first section,
+    /// a hidden one shown first.
+    /// </summary>
     protected T Engage<T>(string name) where T : Enemy
     {
         NewGame();

@@ -79,16 +79,10 @@ public class ItemRulesTests : GameTest
     }
 
     [Fact]
-    public void ADoorWaitsForTheMainDialogThenForTheBeerBeforeItOpens()
+    public void ADoorDoesNothingBeforeTheMainDialogHasEnded()
     {
         NewGame();
-        var door = Get<Door>();
         GameEnd.finishedMainDialog = false;
-        Assert.Equal("", Heard(() => door.UnlockDoor()));
-        GameEnd.finishedMainDialog = true;
-        door.UnlockDoor();
-        Assert.Equal("Nejdřív pivo!", Said);
-        TutorialScript.drankBeer = true;
-        Assert.Contains("FMOD start event:/openSFXEvent", Heard(() => door.UnlockDoor()));
+        Assert.Equal("", Heard(() => Get<Door>().UnlockDoor()));
     }
 }

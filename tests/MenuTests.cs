@@ -50,6 +50,12 @@ public class MenuTests : GameTest
         Assert.True(Get<BookControler>().pickedUp);
         Assert.False(Get<BookControler>().bookPages[4].pickedUp);
         Assert.Empty(Object.FindObjectsOfType<DialogEventTrigger>());
+
+        Run("press Escape", "point PauseMainMenu", "press Mouse0", "wait 20", "hold Tab", "press I", "release Tab");
+        log = Run("point ContinueButton", "press Mouse0", "wait 20");
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal(Vector3.zero, Player.transform.position);
+        Assert.False(TutorialScript.drankBeer || Get<BagController>().pickedUp);
     }
 
     [Fact]

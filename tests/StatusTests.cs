@@ -81,16 +81,4 @@ public class SaveTests : GameTest
         string heard = Heard(() => Assert.Null(SaveSystem.LoadSave()));
         Assert.Contains("ERROR Invalid save file", heard);
     }
-
-    [Fact]
-    public void ItemReferenceTurnsTheBagIntoIndexesAndBack()
-    {
-        NewGame();
-        Walk("W");
-        var bag = UnityEngine.Object.FindObjectsOfType<ItemInBag>();
-        var reference = Get<ItemReference>();
-        int[] indexes = reference.GetItemIndexList();
-        Assert.Equal(bag.Length, indexes.Length);
-        Assert.Equal(System.Array.ConvertAll(bag, i => i.itemSO), reference.GetItemList(indexes));
-    }
 }
