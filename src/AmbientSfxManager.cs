@@ -64,4 +64,9 @@ public class AmbientSfxManager : MonoBehaviour
     {
         ambient_Instance.stop(STOP_MODE.ALLOWFADEOUT);
     }
+
+    private void OnDestroy()
+    {
+        ambient_Instance.release();
+    }
 }

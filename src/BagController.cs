@@ -72,6 +72,13 @@ public class BagController : MonoBehaviour
         bagParent.SetActive(pickedUp);
     }
 
+    private void OnDestroy()
+    {
+        bagOpen.release();
+        bagClose.release();
+        bagloop.release();
+    }
+
     private ItemInBag selectedItem;
 
     private bool justPlaced;

@@ -243,8 +243,8 @@ public class BookControler : MonoBehaviour
 
     /// <summary>
     /// Searches the left side from the page just before this spread's left page, stepping over
-    /// right-hand pages; the right side starts at the next spread's right page. The note sprite is
-    /// left as it was when nothing is found.
+    /// right-hand pages; the right side starts at the next spread's right page. Nothing found clears
+    /// the edge page and its note.
     /// </summary>
     private void SetLastPages() {
 
@@ -258,8 +258,10 @@ public class BookControler : MonoBehaviour
                 break;
             }
         }
-        if (!breaking)
+        if (!breaking) {
             lastPageL.sprite = null;
+            lastPageLNote.sprite = null;
+        }
         
         breaking = false;
         //set last right
@@ -271,8 +273,10 @@ public class BookControler : MonoBehaviour
                 break;
             }
         }
-        if (!breaking)
+        if (!breaking) {
             lastPageR.sprite = null;
+            lastPageRNote.sprite = null;
+        }
             
     }
 

@@ -100,7 +100,7 @@ public class CombatEffectAnimation : MonoBehaviour
         obj.localPosition = Vector3.Lerp(startPos, targetPos, t) + offset;
     
         if (t >= 1f) { //ending
-            hitT = 0f;
+            if (obj == hitObj) hitT = 0f;
             obj.gameObject.SetActive(false);
         }
     }

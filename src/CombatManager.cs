@@ -98,6 +98,11 @@ public class CombatManager : MonoBehaviour
         boss_Combat_Track_Instance = RuntimeManager.CreateInstance(boss_Combat_Track_Event);
     }
 
+    private void OnDestroy()
+    {
+        boss_Combat_Track_Instance.release();
+    }
+
     private void ProcessItemHeld(object sender, EventArgs e)
     {
         holdingItem = true;
@@ -345,8 +350,8 @@ public class CombatManager : MonoBehaviour
         }
 
         playerHealthDisplay.UpdateDisplay(player);
-        // During status phases the damage is shown as bleed rather than as a hit.
-        if (combatStage == CombatStage.playerStat || combatStage == CombatStage.enemyStat)
+        // Status damage is shown as bleed rather than as a hit, also when it ends the fight.
+        if (dMGType == DMGType.Status)
         {
             playerEffects.PlayBleed(dmg.ToString());
         }
@@ -418,7 +423,7 @@ public class CombatManager : MonoBehaviour
         {
             DefeatEnemy();
         }
-        if (combatStage == CombatStage.playerStat || combatStage == CombatStage.enemyStat)
+        if (dMGType == DMGType.Status)
         {
             enemyEffects.PlayBleed(dmg.ToString());
         }
@@ -640,8 +645,8 @@ public class CombatManager : MonoBehaviour
 
     private void DropAllItems()
     {
-        // The sum of target position and forward is scaled as a whole, so the drop point is five
-        // times that vector rather than an offset from the player.
+        // targetPos is a grid position, so the sum with forward is the cell ahead, where the enemy
+        // stands; times the 5-unit cell it is that cell's world position.
         Vector3 pos = (playerController.targetPos + playerController.transform.forward) * 5;
         foreach (ItemSO item in itemsToDrop)
         {

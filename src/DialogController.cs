@@ -115,9 +115,8 @@ public class DialogController : MonoBehaviour
         dialogJustStarted = true;
         dialogSO = dialogToShow;
 
-        // Only "cz" and "en" are checked; any other language string skips this guard yet uses the
-        // Czech parts below.
-        if ((dialogToShow.dialogParts.Length == 0 && language == "cz") ||
+        // Any language other than "en" uses the Czech parts, as LanguageHelper does.
+        if ((dialogToShow.dialogParts.Length == 0 && language != "en") ||
             (dialogToShow.dialogPartsEN.Length == 0 && language == "en"))
         {
             OnDialogEnd?.Invoke(this, EventArgs.Empty);

@@ -14,10 +14,9 @@ public class DialogEventTrigger : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         dc = FindObjectOfType<DialogController>();
-        dc.StartDialog(dialog);
-        // Subscribed after StartDialog; if the dialog ends at once inside StartDialog the handler
-        // misses that end event.
+        // Subscribed before StartDialog, which ends a dialog with no parts at once.
         dc.OnDialogEnd += ProcessDialogEnd;
+        dc.StartDialog(dialog);
         OnDialogTriggered?.Invoke(this, EventArgs.Empty);
     }
 

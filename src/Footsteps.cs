@@ -81,7 +81,8 @@ public class Footsteps : MonoBehaviour
             // Subtracting keeps leftover distance so step spacing stays even.
             distanceTreveled -= metersPerStep;
 
-            // Returning here also skips updating lastPos for this frame.
+            // Updated before the ground check, so a miss does not count this frame's distance again.
+            lastPos = transform.position;
             if (!Physics.Raycast(transform.position + Vector3.up, Vector3.down, out RaycastHit hit, 1.1f)) return;
             
             Material material = hit.collider.GetComponent<Renderer>().material;

@@ -24,7 +24,11 @@ public class HitFlash : MonoBehaviour
     {
         // Enemy renderer is looked up per hit because the current enemy changes between fights.
         enemySR = cm.enemy.gameObject.GetComponentInChildren<SpriteRenderer>();
-        normalMatEnemy = enemySR.material;
+        // A second hit within the flash time keeps the material saved before the first.
+        if (enemySR.material != flashMat)
+        {
+            normalMatEnemy = enemySR.material;
+        }
 
         enemySR.material = flashMat;
         Invoke("ResetEnemyMat", hitFlashTime);

@@ -10,6 +10,8 @@ public class ItemHighlightTrigger : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
+        // Trigger messages reach disabled components too.
+        if (!enabled) return;
         FindObjectOfType<BagController>().HighlightItem(itemToHighlight);
     }
 

@@ -166,6 +166,10 @@ public class ItemHoldingControler : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.Mouse1) && !justGotItem)
         {
+            if (item.itemSO.itemType != ItemType.weapon && item.itemSO.itemType != ItemType.spellPart)
+            {
+                OnKeyDrop?.Invoke(this, EventArgs.Empty);
+            }
             OnItemDrop?.Invoke(this, EventArgs.Empty);
             //primej drop kom do flasky
             bag.AddItem(item.itemSO, false);

@@ -64,8 +64,8 @@ public class PlayerController : MonoBehaviour
 	void Start()
 	{
 		// Grid coordinates are world position divided by blockSize. A half step in y marks a slope
-		// tile.
-		targetPos = new Vector3(Mathf.Round(transform.position.x), Mathf.Round(transform.position.y), Mathf.Round(transform.position.z)) / blockSize;
+		// tile, so y is rounded to half units.
+		targetPos = new Vector3(Mathf.Round(transform.position.x), Mathf.Round(transform.position.y * 2) / 2, Mathf.Round(transform.position.z)) / blockSize;
 		lastTargetPos = targetPos;
 		// Rotation is stored as a quarter-turn index from 0 to 3. Rounding 360° gives 4, which is
 		// wrapped to 0.

@@ -71,6 +71,12 @@ public class RuneRing : MonoBehaviour
         readySpellObj.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        selectRuneWrong.release();
+        spellReadySFX.release();
+    }
+
     void TargetOn(object sender, System.EventArgs e)
     {
         itemTerget.SetActive(true);

@@ -43,7 +43,7 @@ public class TranslateImgOnEnable : MonoBehaviour
             Debug.LogWarning(transform.name + " is missing a translation", this);
         }
         
-        if (sprite == null)
+        if (sprite == null && imgSource != null)
         {
             sprite = imgSource.sprite;
         }

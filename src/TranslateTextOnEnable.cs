@@ -38,7 +38,7 @@ public class TranslateTextOnEnable : MonoBehaviour
             Debug.LogWarning(transform.name + " is missing a translation", this);
         }
         
-        if (String.IsNullOrEmpty(text))
+        if (String.IsNullOrEmpty(text) && textMesh != null)
         {
             text = textMesh.text;
         }

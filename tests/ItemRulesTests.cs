@@ -76,6 +76,12 @@ public class ItemRulesTests : GameTest
         Assert.DoesNotContain("start_Dialog_Event", Heard(() => dc.StartDialog(englishOnly)));
         Assert.True(ended);
         Assert.False(dc.inDialog);
+
+        // Any language other than "en" reads the Czech parts.
+        PlayerPrefs.SetString("language", "sk");
+        ended = false;
+        dc.StartDialog(englishOnly);
+        Assert.True(ended);
     }
 
     [Fact]
