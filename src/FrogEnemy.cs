@@ -17,9 +17,9 @@ public class FrogEnemy : Enemy
         // set custom weights
 
         int missCounter = cm.missCounter;
-        // Raised weights last only the turn the miss count changes; an unchanged count sets the
-        // wait weight back to 1.
-        if (missCounter != lastMissCounter)
+        // Raised weights last only the turn the miss count changes; an unchanged or zero count sets
+        // the wait weight back to 1.
+        if (missCounter != lastMissCounter && missCounter > 0)
         {
             if (missCounter == 1)
             {
@@ -31,8 +31,7 @@ public class FrogEnemy : Enemy
             }
             else if (missCounter >= 3)
             {
-                // Counts of 3 and more share the last weight; a change down to 0 leaves chances[2]
-                // as it was.
+                // Counts of 3 and more share the last weight.
                 chances[2] = waitChances[2];
             }
         }
