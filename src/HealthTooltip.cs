@@ -23,7 +23,7 @@ public class HealthTooltip : MonoBehaviour
         Ray ray = cam.ScreenPointToRay(Input.mousePosition);
 
         // Hidden while an item is held; ray reaches only 5 units.
-        if (cm.holdControler.item == null && Physics.Raycast(ray, out RaycastHit hit, 5, LayerMask.GetMask(new string[] { "HpTooltip"})))
+        if (cm.holdControler.item == null && Physics.Raycast(ray, out RaycastHit hit, 5, LayerMask.GetMask("HpTooltip")))
         {
             // Assumes every collider on the HpTooltip layer carries an HpTooltipTarget.
             var ht = hit.collider.GetComponent<HpTooltipTarget>();

@@ -93,7 +93,7 @@ public class ItemHoldingControler : MonoBehaviour
             }
 
             // Missing every target puts the item straight back into the bag.
-            if (!Physics.SphereCast(ray, 0.1f, out RaycastHit hit, 5f, LayerMask.GetMask(new string[] { "ItemTarget" })))
+            if (!Physics.SphereCast(ray, 0.1f, out RaycastHit hit, 5f, LayerMask.GetMask("ItemTarget")))
             {
                 bag.AddItem(item.itemSO, false);
                 Destroy(item.gameObject);
@@ -190,11 +190,11 @@ public class ItemHoldingControler : MonoBehaviour
         var holding = item != null;
         // When nothing is held InventoryItem is also hit so bag items show the pointing cursor;
         // while holding it is left out.
-        var mask = LayerMask.GetMask(new string[] { "ItemTarget", "Bonus shit", "InventoryItem", "RaycastBlocker", "CustomUI" });
+        var mask = LayerMask.GetMask("ItemTarget", "Bonus shit", "InventoryItem", "RaycastBlocker", "CustomUI");
         
         if (holding)
         {
-            mask = LayerMask.GetMask(new string[] { "ItemTarget", "Bonus shit", "RaycastBlocker", "CustomUI" });
+            mask = LayerMask.GetMask("ItemTarget", "Bonus shit", "RaycastBlocker", "CustomUI");
         }
 
         bool curHit = Physics.Raycast(ray, out RaycastHit cursoHit, 5f, mask);

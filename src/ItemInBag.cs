@@ -44,7 +44,7 @@ public class ItemInBag : MonoBehaviour
     void Update()
     {
         // Keeps the highlight one layer behind the sprite even while stopped.
-        highlightSR.sortingOrder = Mathf.RoundToInt(sr.sortingOrder - 1);
+        highlightSR.sortingOrder = sr.sortingOrder - 1;
 
         if (stop)
         {
@@ -67,7 +67,7 @@ public class ItemInBag : MonoBehaviour
         sr.color = Color.Lerp(Color.white, Color.black, flicker * 0.6f);
         // Sort order follows the darkening: fully dark items sit at -78, behind brighter ones.
         sr.sortingOrder = Mathf.RoundToInt(Mathf.Lerp(0, -78, flicker));
-        highlightSR.sortingOrder = Mathf.RoundToInt(sr.sortingOrder - 1);
+        highlightSR.sortingOrder = sr.sortingOrder - 1;
         localRot += localRotSpeed * localRotDir * Time.deltaTime;
         transform.localRotation = Quaternion.Euler(0, 0, localRot);
     }

@@ -74,8 +74,7 @@ public class PlayerController : MonoBehaviour
 		if(targetRotation == 4) targetRotation = 0;
 
 		//for layer masks
-		string[] masks = new string[2] { "Default", "Chest"};
-		mask = LayerMask.GetMask(masks);
+		mask = LayerMask.GetMask("Default", "Chest");
 
 		//find obj
 		cat = FindObjectOfType<Cat>();

@@ -64,7 +64,7 @@ public class PlayerHealthDisplay : MonoBehaviour
 		float perc = player.hp / player.maxHP;    // current health percentage
 		// Example: with 4 sprites and 30% hp, the index is floor(0.7*4) = 2. Full hp gives 0, and
 		// hp at 0 or below is clamped to the last sprite.
-		int index = Mathf.FloorToInt((1 - perc) * (float)sprites.Length);
+		int index = Mathf.FloorToInt((1 - perc) * sprites.Length);
 		index = Mathf.Clamp(index, 0, sprites.Length -1);
 
 		sr.sprite = sprites[index];

@@ -325,7 +325,7 @@ public class RuneRing : MonoBehaviour
                 EventInstance newSelectRune = RuntimeManager.CreateInstance(selectRuneCorrectEvent);
                 
                 // SpellN rises by 0.25 per ingredient, e.g. 1 ingredient gives 0, 3 give 0.5.
-                newSelectRune.setParameterByName("SpellN",   (((float)spellIngredients.Count - 1f ) / 4f), false);
+                newSelectRune.setParameterByName("SpellN", (spellIngredients.Count - 1f) / 4f, false);
 
                 newSelectRune.set3DAttributes(RuntimeUtils.To3DAttributes(transform));
                 newSelectRune.start();
