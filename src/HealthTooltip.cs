@@ -39,8 +39,7 @@ public class HealthTooltip : MonoBehaviour
                 text.text = cm.player.hp.ToString() + "/" + cm.player.maxHP.ToString();
             }
 
-            Vector3 pos3 = hit.collider.transform.position;
-            obj.transform.position = pos3;
+            obj.transform.position = hit.collider.transform.position;
         }
         else
         {

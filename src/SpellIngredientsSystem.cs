@@ -179,9 +179,9 @@ public class Spells
 
     bool Spell9()
     {
-        float num = 4f;
-        cm.enemy.sm.ExtendEffects(num);
-        cm.player.sm.ExtendEffects(num);
+        float extendMult = 4f;
+        cm.enemy.sm.ExtendEffects(extendMult);
+        cm.player.sm.ExtendEffects(extendMult);
         cm.ProgressCombat();
         return true;
     }

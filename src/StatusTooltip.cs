@@ -28,9 +28,7 @@ public class StatusTooltip : MonoBehaviour
         if (!CombatManager.stopped && Physics.Raycast(ray, out RaycastHit hit, 5, LayerMask.GetMask("StatusEffects")))
         {
             descriptionObj.SetActive(true);
-            Vector3 colliderPos = hit.point;
-            
-            descriptionObj.transform.position = colliderPos;
+            descriptionObj.transform.position = hit.point;
             // The hovered icon is matched to its text by sprite name, so statSprites and
             // tooltipTexts must share the same order.
             Sprite _temporarySprite = hit.collider.gameObject.GetComponent<Image>().sprite;
