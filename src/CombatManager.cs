@@ -498,11 +498,11 @@ public class CombatManager : MonoBehaviour
         }
         // A reaction dialog takes over progression; its end callback resumes or finishes the
         // fight, so ProgressCombat must not also run here.
-        var dialogWithBool = enemy.CheckForReaction(item, out bool endFight);
+        var reactionDialog = enemy.CheckForReaction(item, out bool endFight);
 
-        if (dialogWithBool != null)
+        if (reactionDialog != null)
         {
-            StartAttackReaction(dialogWithBool, endFight);
+            StartAttackReaction(reactionDialog, endFight);
             return;
         }
 

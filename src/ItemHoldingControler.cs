@@ -104,27 +104,27 @@ public class ItemHoldingControler : MonoBehaviour
             {
                 Debug.DrawLine(ray.origin, hit.point, Color.cyan, 10);
 
-                var ItemTarget = hit.collider.gameObject.GetComponent<ItemTerget>();
+                var itemTarget = hit.collider.gameObject.GetComponent<ItemTerget>();
 
-                switch (ItemTarget.targetType)
+                switch (itemTarget.targetType)
                 {
                     case ItemTargetType.door:
                         // A wrong key still goes back to the bag; the dialog plays only if the
                         // door has one.
-                        if (ItemTarget.doorRef.kyeNeeded == item.itemSO.itemType)
+                        if (itemTarget.doorRef.kyeNeeded == item.itemSO.itemType)
                         {
-                            ItemTarget.doorRef.UnlockDoor();
+                            itemTarget.doorRef.UnlockDoor();
                         }
-                        else if (ItemTarget.doorRef.wrongKeyDialog != null)
+                        else if (itemTarget.doorRef.wrongKeyDialog != null)
                         {
-                            dialogController.StartDialog(ItemTarget.doorRef.wrongKeyDialog);
+                            dialogController.StartDialog(itemTarget.doorRef.wrongKeyDialog);
                         }
                         bag.AddItem(item.itemSO, false);
                         Destroy(item.gameObject);
                         break;
 
                     case ItemTargetType.ring:
-                        ItemTarget.ringRef.AddItemAt(item.itemSO, hit.point);
+                        itemTarget.ringRef.AddItemAt(item.itemSO, hit.point);
                         Destroy(item.gameObject);
                         break;
 

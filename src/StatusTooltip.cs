@@ -31,21 +31,21 @@ public class StatusTooltip : MonoBehaviour
             descriptionObj.transform.position = hit.point;
             // The hovered icon is matched to its text by sprite name, so statSprites and
             // tooltipTexts must share the same order.
-            Sprite _temporarySprite = hit.collider.gameObject.GetComponent<Image>().sprite;
+            Sprite hoveredSprite = hit.collider.gameObject.GetComponent<Image>().sprite;
             // With no match, index 0 is used and the first entry's text is shown.
-            int _foundSping = 0;
+            int foundIndex = 0;
             for (int i = 0; i < statSprites.Length; i++)
             {
-                if(statSprites[i].name == _temporarySprite.name){
-                    _foundSping = i;
+                if(statSprites[i].name == hoveredSprite.name){
+                    foundIndex = i;
                     break;
                 }
             }
 
             //Popis kterej se ukazuje pod kurzorem
             
-            nameText.text = LanguageHelper.Select(tooltipTexts[_foundSping].statName, tooltipTexts[_foundSping].statNameEN);
-            descriptionText.text = LanguageHelper.Select(tooltipTexts[_foundSping].statDescription, tooltipTexts[_foundSping].statDescriptionEN);
+            nameText.text = LanguageHelper.Select(tooltipTexts[foundIndex].statName, tooltipTexts[foundIndex].statNameEN);
+            descriptionText.text = LanguageHelper.Select(tooltipTexts[foundIndex].statDescription, tooltipTexts[foundIndex].statDescriptionEN);
             // The tooltip and the HP display share the spot and are never shown together.
             hpObj.SetActive(false);
         }
