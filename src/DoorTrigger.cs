@@ -17,20 +17,19 @@ public class DoorTrigger : MonoBehaviour
 
     private void ProcessUnlockedDoors(object sender, EventArgs e)
     {
-        // keys is indexed by the ItemType value minus two, so its first entry must match the
-        // ItemType whose value is 2.
-        FindObjectOfType<BagController>().StopHighlightItem(keys[(int)door.kyeNeeded - 2]);
+        // keys is indexed from the first key type, so its first entry must match ItemType.key1.
+        FindObjectOfType<BagController>().StopHighlightItem(keys[door.kyeNeeded - ItemType.key1]);
         gameObject.SetActive(false);
     }
 
     private void OnTriggerEnter(Collider other)
     {
-        FindObjectOfType<BagController>().HighlightItem(keys[(int)door.kyeNeeded - 2]);
+        FindObjectOfType<BagController>().HighlightItem(keys[door.kyeNeeded - ItemType.key1]);
     }
 
     private void OnTriggerExit(Collider other)
     {
-        FindObjectOfType<BagController>().StopHighlightItem(keys[(int)door.kyeNeeded - 2]);
+        FindObjectOfType<BagController>().StopHighlightItem(keys[door.kyeNeeded - ItemType.key1]);
     }
 
     /// <summary>
@@ -42,7 +41,7 @@ public class DoorTrigger : MonoBehaviour
         {
             return;
         }
-        FindObjectOfType<BagController>().StopHighlightItem(keys[(int)door.kyeNeeded - 2]);
+        FindObjectOfType<BagController>().StopHighlightItem(keys[door.kyeNeeded - ItemType.key1]);
         Debug.Log("Hide key");
     }
 }

@@ -38,7 +38,7 @@ public class ConstantRefs
     public GameObject worldPrefab, uiPrefab;
 }
 
-//ENUM of item types; keys start at 2, DoorTrigger indexes its keys by the value minus two
+//ENUM of item types; DoorTrigger indexes its keys from key1
 public enum ItemType
 {
     weapon,

@@ -275,12 +275,11 @@ public class PlayerController : MonoBehaviour
 			{
 				//falling raycast
 				RaycastHit fallRay;
-				// With no floor within 1.5 blocks, a fall is planned. fallDis divides by 5, which
-				// assumes blockSize is 5.
+				// With no floor within 1.5 blocks, a fall is planned, fallDis blocks deep.
 				Physics.SphereCast(f, 0.1f, out fallRay, 10 * blockSize, mask);
 
 				float dist = transform.position.y - fallRay.point.y;
-				fallDis = Mathf.Round(dist / 5);
+				fallDis = Mathf.Round(dist / blockSize);
 
 				targetPos += transform.rotation * Vector3.forward * dir + Vector3.down * fallDis;
 
