@@ -98,7 +98,7 @@ public class LightEnemy : Enemy
 
         float rng = Random.Range(0f, 1f);
         // sm.hitChance is read as a probability in [0,1]; 1 always hits, 0 always misses.
-        if ((rng >= sm.hitChance))
+        if (rng >= sm.hitChance)
         {
             cm.ProcessEnemyMiss();
             return;

@@ -85,7 +85,7 @@ public class RuprechtEnemy : Enemy
     {
         // A miss returns before damage, so neither status is applied.
         float rng = Random.Range(0f, 1f);
-        if ((rng >= sm.hitChance))
+        if (rng >= sm.hitChance)
         {
             cm.ProcessEnemyMiss();
             return;

@@ -118,8 +118,7 @@ public class Spells
         float dmg = cm.player.dmgSpell2;
         float mod = 5;
         cm.DealDamageToEnemy(dmg, DMGType.Flat);
-        // The caster takes a fifth of the damage dealt, e.g. 10 to the enemy costs 5? no: 10 / 5 =
-        // 2 to the player.
+        // The caster takes a fifth of the damage dealt, e.g. 10 to the enemy costs the player 2.
         cm.DealDamageToPlayer(dmg / mod, DMGType.Flat);
         cm.ProgressCombat();
         return true;
