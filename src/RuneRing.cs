@@ -24,17 +24,17 @@ public class RuneRing : MonoBehaviour
     public EventReference open_Rune_Ring_Event;
 
 
-    [SpaceAttribute]
+    [Space]
     [SerializeField] private List<Transform> items = new List<Transform>();
     [SerializeField] private Transform emptyItem;
     Spells spells = new Spells();
 
-    [SpaceAttribute]
+    [Space]
     [SerializeField] private float distance = 1.3f;
     [SerializeField] private float rotSpeed = 30f;
     [SerializeField] private Transform ringParent;
 
-    [SpaceAttribute]
+    [Space]
     [SerializeField] private float scaleSpeed = 1f;
     [SerializeField] private float scaleMax = 1.2f;
 
